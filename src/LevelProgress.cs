@@ -92,5 +92,9 @@ public class LevelProgress : MonoBehaviour
 
     private void Update()
     {
+        if (!LevelComplete)
+        {
+            TimerCount();
+        }
     }
 }

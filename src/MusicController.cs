@@ -36,7 +36,7 @@ public class MusicController : MonoBehaviour
 
     private void OnCollisionEnter(Collision col)
     {
-        // The hit sound needs currentTime below 0, and only Start and this method set it here.
+        // The hit sound needs currentTime below 0; Update counts it down from timerAudioHit.
         if (col.gameObject.GetComponent<Animator>() && currentTime < 0.0f)
         {
             stoneHit.Play();
@@ -62,5 +62,14 @@ public class MusicController : MonoBehaviour
 
     private void Update()
     {
+        currentTime -= Time.deltaTime;
+        volumeRolling = playerBody.velocity.magnitude / maxSpeed * percents;
+        stoneRolling.volume = Mathf.Min(maxVolume * volumeRolling / percents, maxVolume);
+
+        if (levelProgress.LevelComplete)
+        {
+            stoneRolling.Stop();
+            tickTackAudio.Stop();
+        }
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 Scenes.Register();
 SceneManager.LoadScene(0);
 Find<MainMenuController>("MainMenu").StartGamePressed();
-Say("Start game", "maps open: " + string.Join(" ", Enumerable.Range(0, 4).Where(i => Active("Map" + i))));
+Say("Start game", "maps open: " + Maps());
 Find<MainMenuController>("MainMenu").LevelOneSelected();
 Say("Level one", "lives " + Lives());
 
@@ -24,8 +24,7 @@ Say("Jump", "ball velocity " + Velocity());
 
 Hit("DiceC");
 Say("Ball hits DiceC", $"DiceC state {Find<Animator>("DiceC").GetInteger("State")}, {Streak()}");
-Physics2D.Touch(Ball(), GameObject.Find("Paddle"), new Vector2(X("Paddle") + 0.5f, -3.8f), Vector2.up);
-Physics2D.Part(Ball(), GameObject.Find("Paddle"));
+Bounce(0.5f);
 Say("Ball hits the paddle right of centre", $"ball velocity {Velocity()}, {Streak()}");
 Physics2D.Touch(Ball(), GameObject.Find("Bonus"), new Vector2(4f, 1.6f), Vector2.down);
 Say("Ball hits the bonus block", $"ball velocity {Velocity()}, DiceB there: {(bool)GameObject.Find("DiceB")}, DiceC state {Find<Animator>("DiceC").GetInteger("State")}");
@@ -45,7 +44,7 @@ foreach (Transform dice in GameObject.Find("DiceArea").transform)
         Say("Ball hits " + dice.gameObject.name, $"state {dice.GetComponent<Animator>().GetInteger("State")}, there: {(bool)dice}, {Streak()}");
     }
 }
-Physics2D.Touch(Ball(), GameObject.Find("Paddle"), new Vector2(X("Paddle"), -3.8f), Vector2.up);
+Bounce(0f);
 Say("Ball back on the paddle", Streak());
 Engine.Run(2.1f);
 Say("Dice area empty", $"success panel {Active("SuccessPanel")}, LevelKey {PlayerPrefs.GetInt("LevelKey")}, best streak shown {Find<Text>("SuccessBest").text}");
@@ -53,7 +52,7 @@ Say("Dice area empty", $"success panel {Active("SuccessPanel")}, LevelKey {Playe
 Find<LevelController>("LevelController").BackToMainMenuPressed();
 Say("Main menu", "");
 Find<MainMenuController>("MainMenu").StartGamePressed();
-Say("Start game", "maps open: " + string.Join(" ", Enumerable.Range(0, 4).Where(i => Active("Map" + i))));
+Say("Start game", "maps open: " + Maps());
 
 // Scene 6 is reached by "Next level" from scene 5; the host opens it here.
 SceneManager.LoadScene(6);
@@ -97,6 +96,11 @@ static string Velocity()
     return $"({velocity.x:0.##}, {velocity.y:0.##})";
 }
 
+static string Maps()
+{
+    return string.Join(" ", Enumerable.Range(0, 4).Where(i => Active("Map" + i)));
+}
+
 static int Lives()
 {
     return Enumerable.Range(0, 3).Count(i => Active("Life" + i));
@@ -112,6 +116,13 @@ static void Hit(string name)
     GameObject target = GameObject.Find(name);
     Physics2D.Touch(Ball(), target, target.transform.position, Vector2.down);
     Physics2D.Part(Ball(), target);
+}
+
+static void Bounce(float offset)
+{
+    GameObject paddle = GameObject.Find("Paddle");
+    Physics2D.Touch(Ball(), paddle, new Vector2(paddle.transform.position.x + offset, -3.8f), Vector2.up);
+    Physics2D.Part(Ball(), paddle);
 }
 
 static void Say(string step, string shown)

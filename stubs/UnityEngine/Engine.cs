@@ -70,7 +70,7 @@ namespace UnityEngine
 
         private static void Send(string method)
         {
-            GameObject.all.ToArray().ToList().ForEach(o => o.Send(method, null));
+            GameObject.all.ToList().ForEach(o => o.Send(method, null));
         }
 
         /// <summary>
@@ -112,7 +112,6 @@ namespace UnityEngine
             GameObject.all.ToList().ForEach(o => o.Remove());
             routines.Clear();
             doomed.Clear();
-            Physics2D.Stay();
         }
     }
 

@@ -58,6 +58,18 @@ public class BallController : MonoBehaviour
         SetMaxComboUI();
     }
 
+    /// <summary>
+    /// Saves a running streak that beats the best; LevelController calls it when the level is won.
+    /// </summary>
+    public void SaveMaxCombo()
+    {
+        if (currentCombo > maxCombo)
+        {
+            maxCombo = currentCombo;
+            SetMaxComboUI();
+        }
+    }
+
     private void OnCollisionEnter2D(Collision2D collision)
     {
         // Each dice hit extends the streak; SetDamageUI then picks damage 1, 2 or 3 from the new

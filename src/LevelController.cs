@@ -167,8 +167,8 @@ public class LevelController : MonoBehaviour
 
     private void LevelPassed()
     {
-        // Build index 5 does not overwrite the saved "LevelKey".
-        if (SceneManager.GetActiveScene().buildIndex != 5)
+        // Build index 5 does not overwrite the saved "LevelKey", nor does a level below it.
+        if (SceneManager.GetActiveScene().buildIndex != 5 && SceneManager.GetActiveScene().buildIndex > PlayerPrefs.GetInt("LevelKey"))
         {
             // The saved value is this level's build index; MainMenuController opens every map
             // whose index is at or below it.
@@ -205,6 +205,7 @@ public class LevelController : MonoBehaviour
         {
             LoadPositions();
             platformMovement.LevelPassed = true;
+            ball.GetComponent<BallController>().SaveMaxCombo();
             RefreshMaxCombo();
             // Stops further checks so LevelPassed runs only once.
             isCheacking = false;

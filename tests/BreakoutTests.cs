@@ -268,16 +268,25 @@ public class BreakoutTests : SceneTest
         Hit("DiceA");
         HitPaddle(0f);
         Launch();
+        Hit("DiceA");
+        Hit("DiceA");
 
         EmptyDiceArea();
 
         Assert.True(Active("SuccessPanel"));
         Assert.True(Get<AudioSource>("SuccessSound").isPlaying);
         Assert.Equal(2, PlayerPrefs.GetInt("LevelKey"));
-        Assert.Equal("1", Get<Text>("SuccessBest").text);
+        Assert.Equal("2", Get<Text>("SuccessBest").text);
+        Assert.Equal(2, PlayerPrefs.GetInt("MaxCombo2"));
         Assert.Equal(-3.5f, Get("Ball").transform.position.y);
         Launch();
         Assert.Equal(0f, BallVelocity().y);
+
+        Get<LevelController>("LevelController").BackToMainMenuPressed();
+        Get<MainMenuController>("MainMenu").LevelOneSelected();
+        EmptyDiceArea();
+        Assert.True(Active("SuccessPanel"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelKey"));
     }
 
     [Fact]

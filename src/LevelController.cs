@@ -43,7 +43,7 @@ public class LevelController : MonoBehaviour
     private int currentLevel;
     private float timer = 2f;
     private float currentTime;
-    private bool isCheacking = true;
+    private bool isChecking = true;
     private Vector2 ballPosition;
     private Vector2 platformPosition;
 
@@ -196,7 +196,7 @@ public class LevelController : MonoBehaviour
     {
         int diceCount = 0;
 
-        foreach (Transform died in diceArea.transform)
+        foreach (Transform dice in diceArea.transform)
         {
             diceCount += 1;
         }
@@ -208,7 +208,7 @@ public class LevelController : MonoBehaviour
             ball.GetComponent<BallController>().SaveMaxCombo();
             RefreshMaxCombo();
             // Stops further checks so LevelPassed runs only once.
-            isCheacking = false;
+            isChecking = false;
             LevelPassed();
         }
     }
@@ -217,9 +217,9 @@ public class LevelController : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("MaxCombo" + currentLevel.ToString()))
         {
-            foreach (Text lable in MaxComboText)
+            foreach (Text label in MaxComboText)
             {
-                lable.text = PlayerPrefs.GetInt("MaxCombo" + currentLevel.ToString()).ToString();
+                label.text = PlayerPrefs.GetInt("MaxCombo" + currentLevel.ToString()).ToString();
             }
         }
     }
@@ -234,7 +234,7 @@ public class LevelController : MonoBehaviour
             currentTime -= Time.deltaTime;
         }
 
-        if (currentTime <= 0.0f && isCheacking)
+        if (currentTime <= 0.0f && isChecking)
         {
             currentTime = timer;
             CheckArea();

@@ -38,7 +38,7 @@ public class LevelMenu : MonoBehaviour
     public void GoToMainButton()
     {
         Time.timeScale = 1f;
-        StartCoroutine(BackTomainMenu());
+        StartCoroutine(BackToMainMenu());
     }
 
     public void RestartButton()
@@ -53,7 +53,7 @@ public class LevelMenu : MonoBehaviour
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
 
-    private IEnumerator BackTomainMenu()
+    private IEnumerator BackToMainMenu()
     {
         yield return new WaitForSeconds(0.1f);
         SceneManager.LoadScene(0);

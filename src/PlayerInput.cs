@@ -15,10 +15,10 @@ public class PlayerInput : MonoBehaviour
     private void Update()
     {
         float horizontalDirection = Input.GetAxis(GlobalStringVars.HORIZONTAL_AXIS);
-        bool JumpDirection = Input.GetButtonDown(GlobalStringVars.JUMP);
+        bool jumpPressed = Input.GetButtonDown(GlobalStringVars.JUMP);
         platformMovement.Move(horizontalDirection);
 
-        if (JumpDirection == true)
+        if (jumpPressed == true)
         {
             platformMovement.KickBall();
         }

@@ -36,10 +36,6 @@ public class BonusController : MonoBehaviour
         horizontalPS.SetActive(false);
         verticalPS.SetActive(false);
         random = new System.Random();
-
-        string spriteName = spriteRenderer.sprite.name;
-        string spriteID = spriteName.Substring(spriteName.Length - 1);
-
     }
 
     private void OnCollisionEnter2D(Collision2D collision)

@@ -30,7 +30,6 @@ public class LevelProgress : MonoBehaviour
         currentTime = timer;
         isStarting = false;
         LevelComplete = false;
-        currentTime = timer;
     }
 
     private void OnTriggerEnter(Collider area)

@@ -48,7 +48,7 @@ public class PlatformMovement : MonoBehaviour
         if (collision.gameObject.layer == 6)
         {
             wallNormal = collision.contacts[0].normal;
-            platformRb.velocity = new Vector2(0,0);
+            platformRb.velocity = Vector2.zero;
         }
 
         if (isStarted == true && collision.gameObject.GetComponent<DamageDealer>())
